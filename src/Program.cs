@@ -38,8 +38,9 @@ static class Program
 		WaitSetup = args.Length != 0;
 		// A fixed drive with a volume label is treated like removable media, so its folder is
 		// never written to the registry.
+		// Mono names every drive's mount point as its label, which is no label.
 		bool removable = driveInfo.DriveType == System.IO.DriveType.Removable ||
-						 driveInfo.DriveType == System.IO.DriveType.Fixed && !Common.IsEmpty(driveInfo.VolumeLabel);
+						 driveInfo.DriveType == System.IO.DriveType.Fixed && !Common.IsEmpty(driveInfo.VolumeLabel) && driveInfo.VolumeLabel != driveInfo.Name;
 		Removable = removable;
 		if (!removable)
 		{
