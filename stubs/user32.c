@@ -7,6 +7,7 @@
 #include <X11/Xlib.h>
 #include <X11/keysym.h>
 #include <pthread.h>
+#include <poll.h>
 
 #define MOD_ALT      0x1
 #define MOD_CONTROL  0x2
@@ -32,18 +33,27 @@ static int on_error(Display *d, XErrorEvent *e)
 	return mono_handler ? mono_handler(d, e) : 0;
 }
 
+/* Every use of the connection holds the lock: display() takes it, done() gives it back. */
 static Display *display(void)
 {
+	pthread_mutex_lock(&lock);
 	if (!dpy)
 	{
 		XInitThreads();
 		dpy = XOpenDisplay(NULL);
-		mono_handler = XSetErrorHandler(on_error);
+		if (dpy) mono_handler = XSetErrorHandler(on_error);
 	}
+	if (!dpy) pthread_mutex_unlock(&lock);
 	return dpy;
 }
 
-/* Sends the request and tells whether X refused it. */
+static long done(long result)
+{
+	pthread_mutex_unlock(&lock);
+	return result;
+}
+
+/* Sends the requests and tells whether X refused one. */
 static int synced(void)
 {
 	failed = 0;
@@ -106,19 +116,25 @@ static void post(long hwnd, long msg, long wparam, long lparam)
 	XFlush(dpy);
 }
 
+/* Waits for key presses without holding the lock, then reads them with it. */
 static void *listen_keys(void *unused)
 {
 	XEvent ev;
 	for (;;)
 	{
-		XNextEvent(dpy, &ev);
-		if (ev.type != KeyPress) continue;
-		unsigned int mods = ev.xkey.state & (ShiftMask | ControlMask | Mod1Mask | Mod4Mask);
-		pthread_mutex_lock(&lock);
-		for (int i = 0; i < count; i++)
-			if (keys[i].code == ev.xkey.keycode && keys[i].mods == mods)
-				post(keys[i].hwnd, WM_HOTKEY, keys[i].id, 0);
-		pthread_mutex_unlock(&lock);
+		struct pollfd fd = { ConnectionNumber(dpy), POLLIN, 0 };
+		poll(&fd, 1, 100);
+		display();
+		while (XPending(dpy))
+		{
+			XNextEvent(dpy, &ev);
+			if (ev.type != KeyPress) continue;
+			unsigned int mods = ev.xkey.state & (ShiftMask | ControlMask | Mod1Mask | Mod4Mask);
+			for (int i = 0; i < count; i++)
+				if (keys[i].code == ev.xkey.keycode && keys[i].mods == mods)
+					post(keys[i].hwnd, WM_HOTKEY, keys[i].id, 0);
+		}
+		done(0);
 	}
 	return unused;
 }
@@ -129,44 +145,40 @@ int RegisterHotKey(long hwnd, int id, unsigned int mods, unsigned int vk)
 	KeySym sym = keysym(vk);
 	if (sym == NoSymbol || !display()) return 0;
 	HotKey k = { hwnd, id, XKeysymToKeycode(dpy, sym), xmods(mods) };
-	int done = 0;
-	pthread_mutex_lock(&lock);
-	int i = 0;
+	int i = 0, added = 0;
 	while (i < count && (keys[i].code != k.code || keys[i].mods != k.mods)) i++;
 	if (k.code && i == count && count < MAX_KEYS)
 	{
 		grab(&k, 1);
-		if ((done = synced())) keys[count++] = k;
+		if ((added = synced())) keys[count++] = k;
 		else grab(&k, 0);
 	}
-	pthread_mutex_unlock(&lock);
-	if (done && !listener) pthread_create(&listener, NULL, listen_keys, NULL);
-	return done;
+	if (added && !listener) pthread_create(&listener, NULL, listen_keys, NULL);
+	return done(added);
 }
 
 int UnregisterHotKey(long hwnd, int id)
 {
-	int done = 0;
+	int removed = 0;
 	if (!display()) return 0;
-	pthread_mutex_lock(&lock);
 	for (int i = 0; i < count; i++)
 		if (keys[i].hwnd == hwnd && keys[i].id == id)
 		{
 			grab(&keys[i], 0);
 			XFlush(dpy);
 			keys[i--] = keys[--count];
-			done = 1;
+			removed = 1;
 		}
-	pthread_mutex_unlock(&lock);
-	return done;
+	return done(removed);
 }
 
 long GetForegroundWindow(void)
 {
 	Window focus = None;
 	int revert;
-	if (display()) XGetInputFocus(dpy, &focus, &revert);
-	return focus;
+	if (!display()) return 0;
+	XGetInputFocus(dpy, &focus, &revert);
+	return done(focus);
 }
 
 int SetForegroundWindow(long hwnd)
@@ -174,7 +186,7 @@ int SetForegroundWindow(long hwnd)
 	if (!display()) return 0;
 	XRaiseWindow(dpy, hwnd);
 	XSetInputFocus(dpy, hwnd, RevertToParent, CurrentTime);
-	return synced();
+	return done(synced());
 }
 
 /* The window that shows at the point: down from the root through the mapped windows that hold
@@ -205,7 +217,7 @@ long WindowFromPoint(POINT p)
 		if (children) XFree(children);
 		if (found) window = found;
 	}
-	return window;
+	return done(window);
 }
 
 /* Only the broadcast WM_SYSCOMMAND of MainForm: SC_SCREENSAVE starts the X screen saver,
@@ -216,13 +228,13 @@ int PostMessage(long hwnd, int msg, long wparam, long lparam)
 	if (hwnd == 0xFFFF && msg == 0x112 && wparam == 0xF140) XActivateScreenSaver(dpy);
 	if (hwnd == 0xFFFF && msg == 0x112 && wparam == 0xF170 && lparam == 2) XForceScreenSaver(dpy, ScreenSaverActive);
 	XFlush(dpy);
-	return 1;
+	return done(1);
 }
 
 long MonitorFromWindow(long hwnd, unsigned int flags)
 {
 	XWindowAttributes a;
 	if (!display()) return 0;
-	if (hwnd && XGetWindowAttributes(dpy, hwnd, &a)) return XScreenNumberOfScreen(a.screen) + 1;
-	return DefaultScreen(dpy) + 1;
+	if (hwnd && XGetWindowAttributes(dpy, hwnd, &a)) return done(XScreenNumberOfScreen(a.screen) + 1);
+	return done(DefaultScreen(dpy) + 1);
 }
