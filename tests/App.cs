@@ -72,7 +72,8 @@ static class App
 	}
 
 	/// <summary>The monitor's values, read back through the program's own Display.</summary>
-	public static int Monitor(string value) { return Do(() => (int)Get(value, Get("Display"))); }
+	public static int Brightness { get { return Do(() => ((Display)Get("Display")).Brightness); } }
+	public static int Contrast { get { return Do(() => ((Display)Get("Display")).Contrast); } }
 
 	public static void Click(string button) { Do(() => ((Button)Form.Controls[button]).PerformClick()); }
 	public static CheckBox Box(string name) { return Do(() => MainForm.GetCheckBox(name)); }

@@ -6,9 +6,6 @@ using Xunit;
 /// <summary>The modes: editing them, switching to them, and their text.</summary>
 public class ModeTests
 {
-	static int Brightness { get { return App.Monitor("Brightness"); } }
-	static int Contrast { get { return App.Monitor("Contrast"); } }
-
 	[Fact]
 	public void J5_EditTheModes()
 	{
@@ -24,8 +21,8 @@ public class ModeTests
 		});
 		App.Key(Keys.Alt | Keys.N);								// the mode's hot key
 		App.Click("App");										// > applies the editor's values
-		Assert.Equal(25, Brightness);
-		Assert.Equal(35, Contrast);
+		Assert.Equal(25, App.Brightness);
+		Assert.Equal(35, App.Contrast);
 		App.Key(Keys.Alt | Keys.Up);							// leaving the mode stores the edits
 		Assert.NotEqual(6, App.Do(() => list.SelectedIndex));
 		Assert.Equal("Night\t( 25 : 35 : - )", App.Do(() => list.Items[6].ToString()));
@@ -41,18 +38,18 @@ public class ModeTests
 	{
 		App.HotKey(2);											// Ctrl+Alt+G: Game
 		Assert.Equal("Monitor. Game ( 70 : 70 )", App.Text);
-		Assert.Equal(70, Brightness);
-		Assert.Equal(70, Contrast);
+		Assert.Equal(70, App.Brightness);
+		Assert.Equal(70, App.Contrast);
 		App.Choose(App.OpenMenu(() => App.Mouse("OnMouseClick", MouseButtons.Right)), "Cinema");
-		Assert.Equal(30, Brightness);
-		Assert.Equal(60, Contrast);
+		Assert.Equal(30, App.Brightness);
+		Assert.Equal(60, App.Contrast);
 		App.HotKey(0x210);										// Ctrl+Alt+,: Quick takes the current values
 		App.HotKey(1);											// Web
-		Assert.Equal(40, Brightness);
+		Assert.Equal(40, App.Brightness);
 		App.HotKey(0x211);										// Ctrl+Alt+.: back to them
 		Assert.Equal("Monitor. Quick ( 30 : 60 )", App.Text);
-		Assert.Equal(30, Brightness);
-		Assert.Equal(60, Contrast);
+		Assert.Equal(30, App.Brightness);
+		Assert.Equal(60, App.Contrast);
 	}
 
 	[Fact]
@@ -61,18 +58,18 @@ public class ModeTests
 		App.HotKey(1);											// Web: 40 : 50
 		App.Do(() => App.Box("CanContrast").Checked = false);
 		App.HotKey(2);											// Game: 70 : 70
-		Assert.Equal(70, Brightness);
-		Assert.Equal(50, Contrast);
+		Assert.Equal(70, App.Brightness);
+		Assert.Equal(50, App.Contrast);
 		App.Do(() => App.Box("CanContrast").Checked = true);
 		App.Do(() => App.Box("MBrightness").Checked = false);
 		App.HotKey(4);											// Cinema: 30 : 60
-		Assert.Equal(70, Brightness);
-		Assert.Equal(60, Contrast);
+		Assert.Equal(70, App.Brightness);
+		Assert.Equal(60, App.Contrast);
 		App.Do(() => App.Box("MBrightness").Checked = true);
 		var menu = App.OpenMenu(() => App.Mouse("OnMouseClick", MouseButtons.Right));
 		using (App.Hold(Keys.Control)) App.Choose(menu, "Web");	// Ctrl on a menu's mode: no contrast
-		Assert.Equal(40, Brightness);
-		Assert.Equal(60, Contrast);
+		Assert.Equal(40, App.Brightness);
+		Assert.Equal(60, App.Contrast);
 	}
 
 	static string Text(object mode, bool full)

@@ -6,9 +6,6 @@ using Xunit;
 /// <summary>Stepping and setting the monitor's values, and choosing the value set.</summary>
 public class ValueTests
 {
-	static int Brightness { get { return App.Monitor("Brightness"); } }
-	static int Contrast { get { return App.Monitor("Contrast"); } }
-
 	[Fact]
 	public void J2_StepAValue()
 	{
@@ -16,22 +13,22 @@ public class ValueTests
 		App.HotKey(0x200);										// Ctrl+Alt+J: brightness
 		App.Key(Keys.Control | Keys.D5);
 		App.Click("Add");
-		Assert.Equal(51, Brightness);
+		Assert.Equal(51, App.Brightness);
 		Assert.Equal("Monitor. Brightness : 51 %", App.Text);
 		using (App.Hold(Keys.Control | Keys.Shift)) App.Click("Sub");	// the largest step
-		Assert.Equal(41, Brightness);
+		Assert.Equal(41, App.Brightness);
 		using (App.Hold(Keys.Alt)) App.Click("Add");			// one step more
-		Assert.Equal(43, Brightness);
+		Assert.Equal(43, App.Brightness);
 		App.Key(Keys.Down);
-		Assert.Equal(42, Brightness);
+		Assert.Equal(42, App.Brightness);
 		App.Do(() => Cursor.Position = App.Form.Bounds.Location + new Size(20, 30));
 		App.Mouse("OnMouseWheel", MouseButtons.None, -120);		// inverted wheel: down is less
-		Assert.Equal(41, Brightness);
+		Assert.Equal(41, App.Brightness);
 		App.HotKey(0x20A);										// Ctrl+Alt+Num+: the hot keys' step
-		Assert.Equal(46, Brightness);
+		Assert.Equal(46, App.Brightness);
 		App.Key(Keys.Control | Keys.D0);
 		App.Click("Add");
-		Assert.Equal(100, Brightness);							// clamped to the monitor's range
+		Assert.Equal(100, App.Brightness);							// clamped to the monitor's range
 	}
 
 	[Fact]
@@ -39,14 +36,14 @@ public class ValueTests
 	{
 		App.HotKey(0x201);										// contrast
 		App.Key(Keys.Control | Keys.D3);						// digits set brightness
-		Assert.Equal(30, Brightness);
+		Assert.Equal(30, App.Brightness);
 		App.HotKey(0x100);										// Ctrl+Alt+0: 100 %
-		Assert.Equal(100, Brightness);
+		Assert.Equal(100, App.Brightness);
 		using (App.Hold(Keys.Shift)) App.Key(Keys.Shift | Keys.B);	// digits for the current set
 		App.Key(Keys.Control | Keys.NumPad4);
-		Assert.Equal(40, Contrast);
+		Assert.Equal(40, App.Contrast);
 		App.Choose(App.OpenMenu(() => App.HotKey(0x206)), "70");	// Ctrl+Alt+R: the value menu
-		Assert.Equal(70, Contrast);
+		Assert.Equal(70, App.Contrast);
 		using (App.Hold(Keys.Shift)) App.Key(Keys.Shift | Keys.B);
 		Assert.Equal("Monitor. Bright digits : Yes", App.Text);
 	}

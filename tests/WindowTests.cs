@@ -13,7 +13,7 @@ public class WindowTests
 		ValueForm.WaitTime = 1;
 		App.Key(Keys.Escape);									// the window hidden
 		App.HotKey(0x200);
-		Assert.True(App.Wait(() => App.Popup == "Brightness : " + App.Monitor("Brightness") + " %"));
+		Assert.True(App.Wait(() => App.Popup == "Brightness : " + App.Brightness + " %"));
 		Assert.True(App.Wait(() => App.Popup == null, 3));
 		App.HotKey(0x200);
 		Assert.True(App.Wait(() => App.Popup != null));
