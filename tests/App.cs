@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -59,16 +58,14 @@ static class App
 	}
 	public static void Set(string name, object data) { Do(() => typeof(MainForm).GetField(name, All).SetValue(null, data)); }
 
-	/// <summary>Calls a method of the form (or of another object) on the form's thread.</summary>
+	/// <summary>Calls a method of the form (or of another control) on the form's thread.</summary>
 	public static object Call(string name, params object[] args) { return CallOn(Form, name, args); }
 	public static object CallOn(object of, string name, params object[] args)
 	{
-		Type type = of as Type ?? of.GetType();
-		foreach (MethodInfo method in type.GetMethods(All))
+		foreach (MethodInfo method in of.GetType().GetMethods(All))
 			if (method.Name == name && method.GetParameters().Length == args.Length)
-				try { return Do(() => method.Invoke(of is Type ? null : of, args)); }
-				catch (ArgumentException) {}	// another overload of as many parameters
-		throw new MissingMethodException(type.Name, name);
+				return Do(() => method.Invoke(of, args));
+		throw new MissingMethodException(of.GetType().Name, name);
 	}
 
 	/// <summary>The monitor's values, read back through the program's own Display.</summary>
@@ -89,7 +86,7 @@ static class App
 	}
 	public static void Mouse(string handler, MouseButtons button, int delta = 0)
 	{
-		Call(handler, new MouseEventArgs(button, handler.Contains("Double") ? 2 : 1, 0, 0, delta));
+		Call(handler, new MouseEventArgs(button, 1, 0, 0, delta));
 	}
 
 	/// <summary>Holds modifier keys down, as Mono's keyboard state has them, until disposed.</summary>
@@ -113,7 +110,7 @@ static class App
 		public void Dispose() { action(); }
 	}
 
-	/// <summary>Opens a menu through a step of the program and gives its items once it shows.</summary>
+	/// <summary>Opens a menu through a step of the program and gives it once it shows.</summary>
 	public static ContextMenu OpenMenu(Action open)
 	{
 		Form.BeginInvoke(open);		// the menu runs a loop of its own until it closes
