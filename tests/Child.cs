@@ -13,8 +13,8 @@ class Child : IDisposable
 	public string Ini { get { return Path.Combine(Folder, "Monitor.ini"); } }
 	readonly Process process;
 
-	/// <summary>Russian texts give captions that the tests' own form never has.</summary>
-	public Child(string args, bool russian = true, string ini = null, bool remarks = false)
+	/// <summary>In Russian, whose captions the tests' own form never has.</summary>
+	public Child(string args, string ini = null, bool remarks = false)
 	{
 		Directory.CreateDirectory(Path.Combine(Home, ".mono/registry/CurrentUser/software/microsoft/windows/currentversion/run"));
 		if (remarks) File.Copy(Path.Combine(App.Folder, "Remarks.txt"), Path.Combine(Folder, "Remarks.txt"));
@@ -22,7 +22,7 @@ class Child : IDisposable
 		if (ini != null) File.WriteAllText(Ini, ini);
 		var start = new ProcessStartInfo("mono", "Monitor.exe " + args) { UseShellExecute = false, WorkingDirectory = Folder };
 		start.EnvironmentVariables["HOME"] = Home;
-		start.EnvironmentVariables["LANG"] = russian ? "ru_RU.UTF-8" : "en_US.UTF-8";
+		start.EnvironmentVariables["LANG"] = "ru_RU.UTF-8";
 		process = Process.Start(start);
 	}
 

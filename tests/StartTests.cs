@@ -26,13 +26,7 @@ public class StartTests
 	[Fact]
 	public void J15_ExitWritesTheSettings()
 	{
-		using (var run = new Child(""))
-		{
-			Assert.True(run.Shows(Shown));
-			run.HotKey(Shown, 0x203);							// Ctrl+Alt+Q
-			Assert.True(run.Ends());
-			Assert.Contains("Game\t( 70 : 70 : - )", File.ReadAllText(run.Ini));	// without a file, the built-in modes
-		}
+		Assert.Contains("Game\t( 70 : 70 : - )", Restart(null));	// without a file, the built-in modes
 	}
 
 	static string[] HotKeys(string first, string seventeenth)
@@ -43,9 +37,10 @@ public class StartTests
 		return keys;
 	}
 
+	/// <summary>Starts Monitor.exe, ends it with Ctrl+Alt+Q and gives the Monitor.ini it wrote.</summary>
 	static string Restart(string ini)
 	{
-		using (var run = new Child("", ini: ini))
+		using (var run = new Child("", ini))
 		{
 			Assert.True(run.Shows(Shown));
 			run.HotKey(Shown, 0x203);
