@@ -9,6 +9,7 @@ public class DisplayTests
 	/// <summary>Opened as SetupMonitor opens it, which reads the values, and so the ranges, first.</summary>
 	static Display Open()
 	{
+		Assert.NotNull(App.Form);								// the form starts on the monitor as the stand-in begins it
 		var display = new Display();
 		Assert.True(display.SetPhysicalMonitor(IntPtr.Zero) && display.GetCapabilities());
 		Assert.InRange(display.Brightness + display.Contrast, 0, 200);
