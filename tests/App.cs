@@ -78,11 +78,7 @@ static class App
 	/// <summary>WM_HOTKEY with an id, as the User32 stand-in posts it.</summary>
 	public static void HotKey(int id)
 	{
-		Do(() =>
-		{
-			Message message = Message.Create(Form.Handle, 0x312, (IntPtr)id, IntPtr.Zero);
-			typeof(MainForm).GetMethod("WndProc", All).Invoke(Form, new object[] { message });
-		});
+		Call("WndProc", Do(() => Message.Create(Form.Handle, 0x312, (IntPtr)id, IntPtr.Zero)));
 	}
 	public static void Mouse(string handler, MouseButtons button, int delta = 0)
 	{

@@ -74,7 +74,7 @@ public class ModeTests
 
 	static string Text(object mode, bool full)
 	{
-		return App.Do(() => (string)mode.GetType().GetMethod("ToString", new[] { typeof(bool) }).Invoke(mode, new object[] { full }));
+		return (string)App.CallOn(mode, "ToString", full);
 	}
 
 	[Fact]
@@ -97,8 +97,8 @@ public class ModeTests
 		App.Do(() =>
 		{
 			var box = new KeyText();
-			Action<char> type = c => typeof(KeyText).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs(c) });
-			Func<Keys, bool> input = k => (bool)typeof(KeyText).GetMethod("IsInputKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { k });
+			Action<char> type = c => App.CallOn(box, "OnKeyPress", new KeyPressEventArgs(c));
+			Func<Keys, bool> input = k => (bool)App.CallOn(box, "IsInputKey", k);
 			type('1');
 			Assert.Equal("", box.Text);
 			type('b');

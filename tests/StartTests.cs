@@ -29,13 +29,8 @@ public class StartTests
 		Assert.Contains("Game\t( 70 : 70 : - )", Restart(null));	// without a file, the built-in modes
 	}
 
-	static string[] HotKeys(string first, string seventeenth)
-	{
-		string[] keys = "J K L Q W E R Divide Multiply Subtract Add Oemplus OemMinus OemQuestion OemQuotes OemCloseBrackets Oemcomma OemPeriod".Split(' ');
-		keys[0] = first;
-		keys[16] = seventeenth;
-		return keys;
-	}
+	/// <summary>The [HKeys] section: the default keys, with A first and Z seventeenth.</summary>
+	const string HotKeys = "A\nK\nL\nQ\nW\nE\nR\nDivide\nMultiply\nSubtract\nAdd\nOemplus\nOemMinus\nOemQuestion\nOemQuotes\nOemCloseBrackets\nZ\nOemPeriod";
 
 	/// <summary>Starts Monitor.exe, ends it with Ctrl+Alt+Q and gives the Monitor.ini it wrote.</summary>
 	static string Restart(string ini)
@@ -53,7 +48,7 @@ public class StartTests
 	public void J8_SettingsSurviveARestart()
 	{
 		string ini = Restart("[Value]\nVersion = 3\nSeconds = 5\nSetStep = 1,3,6,9\n[Bools]\nUsePercents = False\n" +
-							 "[Modes]\nNight\t( 20 : 30 :  5000) : N\n[HKeys]\n" + string.Join("\n", HotKeys("A", "Z")));
+							 "[Modes]\nNight\t( 20 : 30 :  5000) : N\n[HKeys]\n" + HotKeys);
 		Assert.Contains("Seconds = 5\n", ini.Replace("\r", ""));
 		Assert.Contains("SetStep = 1,3,6,9", ini);
 		Assert.Contains("UsePercents = False", ini);
@@ -67,7 +62,7 @@ public class StartTests
 	public void LoadValues_SkipsWhatItCannotUse()
 	{
 		string ini = Restart("[Value]\nVersion = 2\nSetStep = 1,3\n[Bools]\nUsePercents = Perhaps\nNWheelDelta = False\n" +
-							 "[Modes]\nBroken line\nNight\t( 20 : 30 : - ) : N\n[HKeys]\n" + string.Join("\n", HotKeys("A", "Z"))).Replace("\r", "");
+							 "[Modes]\nBroken line\nNight\t( 20 : 30 : - ) : N\n[HKeys]\n" + HotKeys).Replace("\r", "");
 		Assert.Contains("SetStep = 1,2,5,10", ini);				// not as many steps as the built-in table
 		Assert.Contains("UsePercents = True", ini);				// a bad line leaves the default
 		Assert.Contains("NWheelDelta = False", ini);			// and the next line is read
