@@ -3,6 +3,8 @@
  * Mono loads it as libUser32.so for the DllImports of MainForm.cs and Display.cs; only the
  * functions that they import are here. Global hot keys are X key grabs on the root window; a
  * press is posted to the form as WM_HOTKEY through Mono's own posted-message ClientMessage.
+ * As on Windows, a hot key takes only its own press: the grab freezes the keyboard, and once the
+ * press is read it ends, so that the key events after it go on to the focused window.
  */
 #include <X11/Xlib.h>
 #include <X11/keysym.h>
@@ -96,7 +98,7 @@ static void grab(HotKey *k, int on)
 {
 	Window root = DefaultRootWindow(dpy);
 	for (int i = 0; i < 4; i++)
-		if (on) XGrabKey(dpy, k->code, k->mods | locks[i], root, False, GrabModeAsync, GrabModeAsync);
+		if (on) XGrabKey(dpy, k->code, k->mods | locks[i], root, False, GrabModeAsync, GrabModeSync);
 		else XUngrabKey(dpy, k->code, k->mods | locks[i], root);
 }
 
@@ -116,7 +118,8 @@ static void post(long hwnd, long msg, long wparam, long lparam)
 	XFlush(dpy);
 }
 
-/* Waits for key presses without holding the lock, then reads them with it. */
+/* Waits for key presses without holding the lock, then reads them with it: posts the hot key,
+   then ends the grab. */
 static void *listen_keys(void *unused)
 {
 	XEvent ev;
@@ -133,6 +136,8 @@ static void *listen_keys(void *unused)
 			for (int i = 0; i < count; i++)
 				if (keys[i].code == ev.xkey.keycode && keys[i].mods == mods)
 					post(keys[i].hwnd, WM_HOTKEY, keys[i].id, 0);
+			XUngrabKeyboard(dpy, ev.xkey.time);
+			XFlush(dpy);
 		}
 		done(0);
 	}

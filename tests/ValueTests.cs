@@ -10,6 +10,9 @@ public class ValueTests
 	public void J2_StepAValue()
 	{
 		App.Show();
+		App.Call("SetForegroundWindow", App.Do(() => App.Form.Handle));
+		X.Press("Control_L", "Alt_L", "j");						// the window gets the Ctrl and Alt releases
+		Assert.True(App.Wait(() => App.Do(() => Control.ModifierKeys) == Keys.None));
 		App.HotKey(0x200);										// Ctrl+Alt+J: brightness
 		App.Key(Keys.Control | Keys.D5);
 		App.Click("Add");

@@ -69,14 +69,15 @@ static class X
 		XSync(display, false);
 	}
 
-	/// <summary>Presses keys together, e.g. "Control_L", "Alt_L", "3", and says which hot key id
-	/// reached the form's message loop (-1 for none). The message goes no further.</summary>
+	/// <summary>Presses keys together, e.g. "Control_L", "Alt_L", "3", lets them go in the same
+	/// order, and says which hot key id reached the form's message loop (-1 for none). The message
+	/// goes no further.</summary>
 	public static int Press(params string[] keys)
 	{
 		var filter = new HotKeys();
 		App.Do(() => Application.AddMessageFilter(filter));
 		foreach (string key in keys) XTestFakeKeyEvent(display, XKeysymToKeycode(display, XStringToKeysym(key)), true, IntPtr.Zero);
-		for (int i = keys.Length - 1; i >= 0; i--) XTestFakeKeyEvent(display, XKeysymToKeycode(display, XStringToKeysym(keys[i])), false, IntPtr.Zero);
+		for (int i = 0; i < keys.Length; i++) XTestFakeKeyEvent(display, XKeysymToKeycode(display, XStringToKeysym(keys[i])), false, IntPtr.Zero);
 		XSync(display, false);
 		App.Wait(() => filter.Id >= 0, 0.5);
 		App.Do(() => Application.RemoveMessageFilter(filter));
