@@ -6,6 +6,7 @@
  * As on Windows, a hot key takes only its own press: the grab freezes the keyboard, and once the
  * press is read it ends, so that the key events after it go on to the focused window.
  */
+#include <X11/Xatom.h>
 #include <X11/Xlib.h>
 #include <X11/keysym.h>
 #include <pthread.h>
@@ -194,8 +195,22 @@ int SetForegroundWindow(long hwnd)
 	return done(synced());
 }
 
+/* Mono keeps Form.Opacity in _NET_WM_WINDOW_OPACITY; 0 is full transparency. */
+static int transparent(Window w)
+{
+	Atom type;
+	int format;
+	unsigned long n, left;
+	unsigned char *data = NULL;
+	int clear = XGetWindowProperty(dpy, w, XInternAtom(dpy, "_NET_WM_WINDOW_OPACITY", False), 0, 1, False,
+		XA_CARDINAL, &type, &format, &n, &left, &data) == Success && format == 32 && n == 1 && *(long *)data == 0;
+	if (data) XFree(data);
+	return clear;
+}
+
 /* The window that shows at the point: down from the root through the mapped windows that hold
-   it. A point on a form's frame, inside the outer window and outside the client window that
+   it, passing over a fully transparent one as Windows passes over a layered window with alpha 0.
+   A point on a form's frame, inside the outer window and outside the client window that
    Mono hands out as the form's Handle, gives the client window, as Windows gives the form. */
 long WindowFromPoint(POINT p)
 {
@@ -209,7 +224,7 @@ long WindowFromPoint(POINT p)
 		for (int i = n - 1; i >= 0 && !found; i--)
 		{
 			XWindowAttributes a;
-			if (!XGetWindowAttributes(dpy, children[i], &a) || a.map_state != IsViewable) continue;
+			if (!XGetWindowAttributes(dpy, children[i], &a) || a.map_state != IsViewable || transparent(children[i])) continue;
 			int w = a.width + 2 * a.border_width, h = a.height + 2 * a.border_width;
 			if (x >= a.x && y >= a.y && x < a.x + w && y < a.y + h)
 			{

@@ -87,6 +87,10 @@ public class WindowTests
 		Assert.Equal(focus, (IntPtr)App.Call("GetForegroundWindow"));	// and gets the focus back
 		App.HotKey(0x204);
 		Assert.True(App.Shown);
+		App.Key(Keys.Escape);
+		App.Choose(App.OpenMenu(() => App.HotKey(0x206)), "50");	// the menu leaves the form visible at Opacity 0
+		App.HotKey(0x204);
+		Assert.Equal(1.0, App.Do(() => App.Form.Opacity));
 		App.Do(() => other.Close());
 	}
 
