@@ -77,7 +77,7 @@ static class X
 		var filter = new HotKeys();
 		App.Do(() => Application.AddMessageFilter(filter));
 		foreach (string key in keys) XTestFakeKeyEvent(display, XKeysymToKeycode(display, XStringToKeysym(key)), true, IntPtr.Zero);
-		for (int i = 0; i < keys.Length; i++) XTestFakeKeyEvent(display, XKeysymToKeycode(display, XStringToKeysym(keys[i])), false, IntPtr.Zero);
+		foreach (string key in keys) XTestFakeKeyEvent(display, XKeysymToKeycode(display, XStringToKeysym(key)), false, IntPtr.Zero);
 		XSync(display, false);
 		App.Wait(() => filter.Id >= 0, 0.5);
 		App.Do(() => Application.RemoveMessageFilter(filter));
