@@ -224,9 +224,9 @@ long WindowFromPoint(POINT p)
 		for (int i = n - 1; i >= 0 && !found; i--)
 		{
 			XWindowAttributes a;
-			if (!XGetWindowAttributes(dpy, children[i], &a) || a.map_state != IsViewable || transparent(children[i])) continue;
+			if (!XGetWindowAttributes(dpy, children[i], &a) || a.map_state != IsViewable) continue;
 			int w = a.width + 2 * a.border_width, h = a.height + 2 * a.border_width;
-			if (x >= a.x && y >= a.y && x < a.x + w && y < a.y + h)
+			if (x >= a.x && y >= a.y && x < a.x + w && y < a.y + h && !transparent(children[i]))
 			{
 				found = children[i];
 				x -= a.x + a.border_width;
