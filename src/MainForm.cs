@@ -959,7 +959,7 @@ class MainForm : Form
 		{
 			int	step = Step;
 
-			if (alt && setStep[0] == 1) step ++;
+			if (alt && setStep[0] == 1 && step < 3) step ++;
 
 			SetNewValue (name == "Sub", step);
 		}
@@ -1014,7 +1014,7 @@ class MainForm : Form
 		{
 			by = 0;
 
-			if (setStep[0] == 1) step ++;
+			if (setStep[0] == 1 && step < 3) step ++;
 		}
 
 		if (showItems && step <= 0) return;

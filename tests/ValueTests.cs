@@ -27,6 +27,13 @@ public class ValueTests
 		App.Do(() => Cursor.Position = App.Form.Bounds.Location + new Size(20, 30));
 		App.Mouse("OnMouseWheel", MouseButtons.None, -120);		// inverted wheel: down is less
 		Assert.Equal(41, App.Brightness);
+		using (App.Hold(Keys.Alt | Keys.Control | Keys.Shift))	// Alt adds no step past the largest
+		{
+			App.Click("Sub");
+			Assert.Equal(31, App.Brightness);
+			App.Mouse("OnMouseWheel", MouseButtons.None, 120);
+		}
+		Assert.Equal(41, App.Brightness);
 		App.HotKey(0x20A);										// Ctrl+Alt+Num+: the hot keys' step
 		Assert.Equal(46, App.Brightness);
 		App.Key(Keys.Control | Keys.D0);
