@@ -37,10 +37,10 @@ class KeyText : TextBox
 	protected override void OnKeyPress(KeyPressEventArgs ea)
 	{
 		char key = ea.KeyChar;
-		// Every typed character is swallowed; a letter replaces the whole text, so the box always
-		// holds at most one upper-case letter.
+		// Every typed character is swallowed; a Latin letter replaces the whole text, so the box
+		// always holds at most one upper-case letter.
 		ea.Handled = true;
 
-		if (Char.IsLetter(key)) Text = new String(key, 1);
+		if (Char.IsLetter(key) && key < 128) Text = new String(key, 1);
 	}
 }

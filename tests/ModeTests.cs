@@ -103,6 +103,7 @@ public class ModeTests
 			Assert.Equal("", box.Text);
 			type('b');
 			type('c');
+			type('Ж');											// a letter of another layout: no key
 			Assert.Equal(Keys.C, box.Item);
 			Assert.False(input(Keys.D1));
 			Assert.True(input(Keys.Delete));
