@@ -199,8 +199,9 @@ class Display
 	public void SetContrast(int data)
 	{
 		// force scales even with Percents off, so a set value is always a percent: 50% of max 80
-		// is 40.
-		SetMonitorContrast(MulDiv(data, maxContrast, 100, true), true);
+		// is 40. The range is read first, so the scale is this monitor's.
+		GetContrast();
+		SetMonitorContrast(MulDiv(data, maxContrast, 100, true), false);
 	}
 	public void NewContrast(int step)
 	{
@@ -238,7 +239,8 @@ class Display
 	}
 	public void SetBrightness(int data)
 	{
-		SetMonitorBrightness(MulDiv(data, maxBrightness, 100, true), true);
+		GetBrightness();
+		SetMonitorBrightness(MulDiv(data, maxBrightness, 100, true), false);
 	}
 	public void NewBrightness(int step)
 	{

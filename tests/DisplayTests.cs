@@ -19,8 +19,11 @@ public class DisplayTests
 	[Fact]
 	public void Values_AreInPercentsOrInTheMonitorsUnits()
 	{
-		Display display = Open();
-		display.SetContrast(50);								// a percent, either way
+		Display display = Open(), fresh = new Display();		// fresh has read no range yet
+		Assert.True(fresh.SetPhysicalMonitor(IntPtr.Zero) && fresh.GetCapabilities());
+		fresh.SetBrightness(50);
+		Assert.Equal(50, display.Brightness);
+		fresh.SetContrast(50);									// a percent, either way
 		Assert.Equal(50, display.Contrast);
 		Display.Percents = false;
 		Assert.Equal(40, display.Contrast);
