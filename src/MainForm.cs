@@ -2028,11 +2028,11 @@ class MainForm : Form
 			// (numeric pad) when RightDigits is on.
 			int		keyID = 0x100 + i;
 
-			if (GetBool ("DigitHotKey"))
-				RegisterHotKey (keyID, (Keys) Enum.ToObject (typeof (Keys), (GetBool ("RightDigits") ? 0x60 : 0x30) + i));
-			else
 			if (made)
 				UnregisterHotKey (TheForm.Handle, keyID);
+
+			if (GetBool ("DigitHotKey"))
+				RegisterHotKey (keyID, (Keys) Enum.ToObject (typeof (Keys), (GetBool ("RightDigits") ? 0x60 : 0x30) + i));
 		}
 	}
 
