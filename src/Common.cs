@@ -114,7 +114,7 @@ static class Common
 		Version ovi = Environment.OSVersion.Version;
 		// From Windows 8 on, bordered forms get extra room: the work area is widened by the frame
 		// width and shifted left by half of it.
-		if (ovi.Major >= 6 && ovi.Minor >= 2 && form.FormBorderStyle != FormBorderStyle.None)
+		if (ovi >= new Version(6, 2) && form.FormBorderStyle != FormBorderStyle.None)
 		{
 			int w = form.Width - form.ClientSize.Width - 2;
 			r.Width += w;
