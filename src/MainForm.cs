@@ -1315,7 +1315,7 @@ class MainForm : Form
 				}
 
 				if (alt && isItems && (isUp || isDown) && ActiveControl != color)
-					{SelectIndex (items.SelectedIndex + Plus (isDown)); return true;}
+					{SelectIndex (items.SelectedIndex + Plus (isUp)); return true;}
 
 				if (alt && isItems && isValue && KeyText.IsValid (sign))
 					{hKey.Item = sign; return true;}

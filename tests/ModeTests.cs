@@ -23,8 +23,8 @@ public class ModeTests
 		App.Click("App");										// > applies the editor's values
 		Assert.Equal(25, App.Brightness);
 		Assert.Equal(35, App.Contrast);
-		App.Key(Keys.Alt | Keys.Up);							// leaving the mode stores the edits
-		Assert.NotEqual(6, App.Do(() => list.SelectedIndex));
+		App.Key(Keys.Alt | Keys.Down);							// leaving the mode stores the edits
+		Assert.Equal(7, App.Do(() => list.SelectedIndex));
 		Assert.Equal("Night\t( 25 : 35 : - )", App.Do(() => list.Items[6].ToString()));
 		Assert.Equal(6, X.Press("Control_L", "Alt_L", "n"));
 		using (App.Hold(Keys.Control)) App.Click("App");		// the current values into the editor
